@@ -19,7 +19,7 @@ namespace Days.LrdUtility
         /// Compared case-insensitively with FileInfo.Extension, which keeps the leading dot, so
         /// "clip.MP4" matches ".mp4".
         /// </summary>
-        private static string[] SupportedMovieContainer = new string[] { ".mov", ".m2ts", ".mts", ".mp4", ".3gp", "avi" };
+        private static string[] SupportedMovieContainer = new string[] { ".mov", ".m2ts", ".mts", ".mp4", ".3gp", ".avi" };
         private static string[] SupportedPhotoContainer = new string[] { ".jpg", ".jpeg", ".png", ".bmp"};
 
         //フォルダパス系

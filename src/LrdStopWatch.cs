@@ -75,6 +75,12 @@ namespace Days.LrdUtility
                 long mmsec = sw.ElapsedMilliseconds;    // 計測ミリ秒（Elapsed で初期化）
 
                 sw.Stop();                       // Stopwatch停止
+
+                // しきい値以上ならば付加情報と計測ミリ秒を出力
+                if (mmsec >= Threshold)
+                {
+                    Trace.WriteLine(strOutput + " : " + mmsec + " ms");
+                }
             }
         }
     }
