@@ -211,6 +211,10 @@ namespace System.ServiceModel
     [Serializable]
     public class CommunicationException : SystemException
     {
+        public CommunicationException()
+        {
+        }
+
         public CommunicationException(string message) : base(message)
         {
         }
@@ -225,19 +229,15 @@ namespace System.ServiceModel
     }
 
     [Serializable]
+    // Only caught by PrcessRelate; nothing here throws it.
     public class CommunicationObjectFaultedException : CommunicationException
     {
-        public CommunicationObjectFaultedException(string message) : base(message)
-        {
-        }
     }
 
     [Serializable]
+    // Only caught by PrcessRelate; nothing here throws it.
     public class FaultException : CommunicationException
     {
-        public FaultException(string message) : base(message)
-        {
-        }
     }
 }
 
