@@ -59,8 +59,8 @@ namespace Days.LrdUtility
         
         /// <summary>
         /// Adds readable values for the listed tags that img carries. dic must not already hold any
-        /// of these names, because Add throws on a duplicate key. Missing tags, zero rationals,
-        /// empty text and unknown codes are left out.
+        /// of these names, because Add throws on a duplicate key. Missing tags, unreadable dates,
+        /// zero rationals, empty text and unknown codes are left out.
         /// </summary>
         public void GetExifInformation(Image img, ref Dictionary<string,object> dic)
         {
@@ -88,11 +88,12 @@ namespace Days.LrdUtility
                         String tempStr = Encoding.ASCII.GetString(pro.Value);
                         tempStr = tempStr.Trim(new Char[] { '\0' });
 
-                        // Stored as a DateTime, unlike the other tags. ParseExact throws
-                        // FormatException on any other layout, and a null provider means the
-                        // current culture.
-                        parsedDate = DateTime.ParseExact(tempStr, "yyyy:MM:dd HH:mm:ss", null);
-                        dic.Add(tag.str, parsedDate);
+                        // Stored as a DateTime, unlike the other tags. A date in any other
+                        // layout, such as a blank field, is left out.
+                        if (DateTime.TryParseExact(tempStr, "yyyy:MM:dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out parsedDate))
+                        {
+                            dic.Add(tag.str, parsedDate);
+                        }
                     }
                 }
                 else
@@ -132,14 +133,17 @@ namespace Days.LrdUtility
                             //緯度経度はその前のタグに方向が入っているので方向を取り出す
                             int y = Array.IndexOf(ini, tag.tagindex - 1);
                             // The tag one id below holds the hemisphere letter. Only S and W make
-                            // the value negative.
-                            PropertyItem pro2 = img.PropertyItems[y];
-                            String NS = Encoding.ASCII.GetString(new byte[] { pro2.Value[0] });
-
-                            if (NS == "S" || NS == "W")
+                            // the value negative; without that tag it stays positive.
+                            if (y != -1)
                             {
-                                k = -k;
+                                PropertyItem pro2 = img.PropertyItems[y];
+                                String NS = Encoding.ASCII.GetString(new byte[] { pro2.Value[0] });
 
+                                if (NS == "S" || NS == "W")
+                                {
+                                    k = -k;
+
+                                }
                             }
                             // Stored as text with up to 7 decimals and no trailing zeros.
                             dic.Add(tag.str, k.ToString("####.#######"));
@@ -151,7 +155,8 @@ namespace Days.LrdUtility
                                                        
                             if (pro.Type == 1)  //byte[]
                             {
-                                strBuff = pro.Value.ToString();
+                                // Only the first value is read, as for the other number types.
+                                strBuff = pro.Value[0].ToString();
                             }
                             else if (pro.Type == 3) //Short
                             {
@@ -325,11 +330,11 @@ namespace Days.LrdUtility
                                 UInt32 a = BitConverter.ToUInt32(pro.Value, 0);
                                 UInt32 b = BitConverter.ToUInt32(pro.Value, 4);
 
-                                // Unsigned rational, e.g. 28/10 gives "2.8". A zero result is
-                                // skipped.
+                                // Unsigned rational, e.g. 28/10 gives "2.8". A zero result, or
+                                // 0/0 for an unknown value, is skipped.
                                 float f = (float)a / (float)b;
 
-                                if (f == 0) 
+                                if (f == 0 || float.IsNaN(f)) 
                                 {
                                     continue;
                                 }
@@ -345,7 +350,7 @@ namespace Days.LrdUtility
 
                                 float f = (float)a / (float)b;
 
-                                if (f == 0)
+                                if (f == 0 || float.IsNaN(f))
                                 {
                                     continue;
                                 }

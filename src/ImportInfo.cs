@@ -66,7 +66,7 @@ namespace Days.LrdUtility
             NativeMethods.StrFormatByteSize64(strTotalSize, sb, (uint)sb.Capacity);
             TotalSize = sb.ToString();
 
-            NativeMethods.StrFormatByteSize64(strUserFree, sb, (uint)sb.Capacity);
+            NativeMethods.StrFormatByteSize64(strUsedSize, sb, (uint)sb.Capacity);
             UsedSize = sb.ToString();
 
             TotalSizeInt = strTotalSize;

@@ -110,10 +110,13 @@ namespace Days.LrdUtility
                 //不正な取り込みフォルダ情報の場合はデフォルトパスへ戻す
                 if (bException)
                 {
-                    // Writes the default back into the preference object, so the next call and any
-                    // UI bound to it see the fallback.
+                    // Writes the default back into the preference object, if there is one, so the
+                    // next call and any UI bound to it see the fallback.
                     path = Default_path;
-                    ((LrdGlobalDataName.ImportPageDlg)GD[LrdConstant.LrdGlobalConst.LRD_PREFERENCE_PAGE]).strImportFolder = path;
+                    if (GD[LrdConstant.LrdGlobalConst.LRD_PREFERENCE_PAGE] != null)
+                    {
+                        ((LrdGlobalDataName.ImportPageDlg)GD[LrdConstant.LrdGlobalConst.LRD_PREFERENCE_PAGE]).strImportFolder = path;
+                    }
                 }
             }
             return path;
@@ -223,7 +226,7 @@ namespace Days.LrdUtility
             FileInfo FI = new FileInfo(file);
             string strNew = FI.Name;
             // Base name without the extension, e.g. "a.jpg" gives "a".
-            int index = strNew.IndexOf(FI.Extension);
+            int index = strNew.Length - FI.Extension.Length;
             string mainFileName = strNew.Remove(index);
 
             int i = 1;
@@ -268,14 +271,20 @@ namespace Days.LrdUtility
             System.Text.Encoding enc = System.Text.Encoding.GetEncoding("UTF-16");
             // The file name carries the UTC time to the second. The writer opens in append mode,
             // so two reports in the same second go into one file.
-            string name_str = DateTime.UtcNow.ToString("yyyy-MM-dd-hh-mm-ss");
+            string name_str = DateTime.UtcNow.ToString("yyyy-MM-dd-HH-mm-ss");
 
             // ファイル名を作る
             string strTempName = folder_str + @"\"+ name_str + @"-ErrorReport.txt"; 
             // 書き込み用のストリームを開く
             System.IO.StreamWriter sw = new System.IO.StreamWriter(strTempName, true, enc);
-            sw.WriteLine(error_str);
-            sw.Close();
+            try
+            {
+                sw.WriteLine(error_str);
+            }
+            finally
+            {
+                sw.Close();
+            }
         }
     }
 }

@@ -50,7 +50,8 @@ namespace Days.LrdUtility
                         {
                             Process.Start(servicePath);
 
-                            // Polls 50 times at 200 ms, about 10 seconds, before returning.
+                            // Polls every 200 ms until this user's service appears, for
+                            // about 10 seconds at most.
                             for (int i = 0; i < 50; ++i)
                             {
                                 System.Threading.Thread.Sleep(200);
@@ -60,8 +61,13 @@ namespace Days.LrdUtility
                                     UserStr = UserNameFromProcess(p);
                                     if (UserStr == Environment.UserName)
                                     {
+                                        bService = true;
                                         break;
                                     }
+                                }
+                                if (bService)
+                                {
+                                    break;
                                 }
                             }
                         }
@@ -239,18 +245,19 @@ namespace Days.LrdUtility
                 // Asks WMI for the owner of this process id. GetOwner fills the array with the
                 // user name first, then the domain.
                 string wql = "Select * From Win32_Process Where ProcessID = " + pro.Id;
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher(wql);
-                ManagementObjectCollection objs = searcher.Get();
-
-                foreach (ManagementObject obj in objs)
+                using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(wql))
+                using (ManagementObjectCollection objs = searcher.Get())
                 {
-                    String[] mObj = new String[2];
-                    obj.InvokeMethod("GetOwner", (Object[])mObj);
+                    foreach (ManagementObject obj in objs)
+                    {
+                        String[] mObj = new String[2];
+                        obj.InvokeMethod("GetOwner", (Object[])mObj);
 
-                    if (mObj[0] != null)
-                        return mObj[0];
-                    else
-                        return "UnknownUser";
+                        if (mObj[0] != null)
+                            return mObj[0];
+                        else
+                            return "UnknownUser";
+                    }
                 }
             }
             catch

@@ -12,10 +12,10 @@ namespace Days.LrdUtility
         public static Screen CurrentScreen(Window w)
         {
             //メインモニタの確認
-            System.Drawing.Point centerWindow = new System.Drawing.Point((int)(w.Left + w.ActualWidth / 2), (int)(w.Top + w.ActualHeight / 2));
             // The window's Left, Top and size are in WPF device-independent units while
-            // Screen.Bounds is in pixels, so above 96 DPI the center is measured on a different
-            // scale from the bounds.
+            // Screen.Bounds is in pixels, so the center is scaled to pixels by the DPI factor.
+            System.Windows.Point scale = ScaleFactor(w);
+            System.Drawing.Point centerWindow = new System.Drawing.Point((int)((w.Left + w.ActualWidth / 2) * scale.X), (int)((w.Top + w.ActualHeight / 2) * scale.Y));
             Screen currentScreen = null;
 
             // If screens overlap the last match wins. If none matches, the primary screen is used.

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Imaging;
+using System.Text;
 using Days.LrdUtility;
 using Xunit;
 
@@ -30,6 +32,26 @@ namespace Days.LrdUtility.Tests
             Assert.Equal("-35.51", dic["Latitude"]);
             Assert.Equal("-139.75", dic["Longitude"]);
             Assert.False(dic.ContainsKey("Saturation"));
+        }
+
+        [Fact]
+        public void GetExifInformationLeavesOutABlankDateAndReadsAGpsTagWithoutItsReference()
+        {
+            var dic = new Dictionary<string, object>();
+            using (Image img = Image.FromFile("data/exif.jpg"))
+            {
+                PropertyItem date = img.GetPropertyItem(0x9003);
+                date.Value = Encoding.ASCII.GetBytes("    :  :     :  :  \0");
+                img.SetPropertyItem(date);
+                img.RemovePropertyItem(0x0001);
+                new ExifReade().GetExifInformation(img, ref dic);
+            }
+
+            Assert.False(dic.ContainsKey("DateTimeOriginal"));
+            Assert.Equal("TestMaker", dic["Maker"]);
+            // Without GPSLatitudeRef the latitude counts as north.
+            Assert.Equal("35.51", dic["Latitude"]);
+            Assert.Equal("-139.75", dic["Longitude"]);
         }
     }
 }

@@ -34,6 +34,7 @@ namespace Days.LrdUtility.Tests
             Assert.InRange(info.UsedSizeRate, 0.0, 1.0);
             Assert.Equal((double)used / total, info.UsedSizeRate, 2);
             Assert.Matches(@"^\d+(\.\d+)? (KB|MB|GB|TB|PB|EB)$", info.TotalSize);
+            Assert.Equal(info.GetSizeString(info.GetUsedSize()), info.UsedSize);
         }
 
         [Fact]

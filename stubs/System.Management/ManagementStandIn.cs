@@ -8,7 +8,7 @@ using System.Text.RegularExpressions;
 
 namespace System.Management
 {
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         private string query;
 
@@ -26,6 +26,10 @@ namespace System.Management
                 found.Add(new ManagementObject(int.Parse(m.Groups[1].Value)));
             }
             return new ManagementObjectCollection(found);
+        }
+
+        public void Dispose()
+        {
         }
     }
 
