@@ -14,7 +14,7 @@ namespace Days.LrdUtility
     public class ImportInfo : System.ComponentModel.INotifyPropertyChanged
     {
         private ulong       TotalSizeInt = 0;         //総ディスクサイズ
-        System.ComponentModel.PropertyChangedEventHandler  m = null;
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
         private LrdImageItem.PhotoList PL = null;     //関連したファイル
         private ulong SelectedItemSizeInt = 0;        //取り込みファイルサイズ
         private ulong UsedSizeInt = 0;                //使用中サイズ
@@ -77,44 +77,11 @@ namespace Days.LrdUtility
             SelectedItemSizeRate    = (double)SelectedItemSizeInt / (double)TotalSizeInt;
         }
 
-        /// <summary>
-        /// Add and remove swap the delegate with CompareExchange and retry if another thread
-        /// changed m in the meantime, so concurrent subscribes and unsubscribes are not lost.
-        /// </summary>
-        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged
-        {
-            add
-            {
-                System.ComponentModel.PropertyChangedEventHandler handler=m;
-                System.ComponentModel.PropertyChangedEventHandler comparand;
-                do
-                {
-                    comparand=handler;
-                    System.ComponentModel.PropertyChangedEventHandler value2=(System.ComponentModel.PropertyChangedEventHandler)Delegate.Combine(comparand,value);
-                    handler=System.Threading.Interlocked.CompareExchange(ref m,value2,comparand);
-                }
-                while(handler != comparand);
-            }
-            remove
-            {
-                System.ComponentModel.PropertyChangedEventHandler handler=m;
-                System.ComponentModel.PropertyChangedEventHandler comparand;
-                do
-                {
-                    comparand=handler;
-                    System.ComponentModel.PropertyChangedEventHandler value2=(System.ComponentModel.PropertyChangedEventHandler)Delegate.Remove(comparand,value);
-                    handler=System.Threading.Interlocked.CompareExchange(ref m,value2,comparand);
-                }
-                while(handler != comparand);
-            }
-        }
-
-
         void NotifyChanged(string prop) 
         {
-            if(m!=null) 
+            if(PropertyChanged!=null) 
             {
-                m(this, new System.ComponentModel.PropertyChangedEventArgs(prop));
+                PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(prop));
             }
         }
 
