@@ -65,7 +65,7 @@ namespace Days.LrdUtility
         public void GetExifInformation(Image img, ref Dictionary<string,object> dic)
         {
             //取得したイメージが持っているExif情報のIDを取得する
-            int[] ini = img.PropertyIdList;
+            int[] ids = img.PropertyIdList;
 
 
             //Exifのタグの一覧がGetImteStringに入っているので、取得したIdに対応するタグが格納され
@@ -79,7 +79,7 @@ namespace Days.LrdUtility
                 {
                     // Relies on PropertyItems being in the same order as PropertyIdList, so the
                     // same index selects the matching item.
-                    int x = Array.IndexOf(ini, tag.tagindex);
+                    int x = Array.IndexOf(ids, tag.tagindex);
                     DateTime parsedDate = default(DateTime);
                     if (x != -1)
                     {
@@ -99,7 +99,7 @@ namespace Days.LrdUtility
                 else
                 {
 
-                    int x = Array.IndexOf(ini, tag.tagindex);
+                    int x = Array.IndexOf(ids, tag.tagindex);
 
                     string strBuff = "";
 
@@ -131,7 +131,7 @@ namespace Days.LrdUtility
                             float k = f + (n / 60) + (h / 3600);
 
                             //緯度経度はその前のタグに方向が入っているので方向を取り出す
-                            int y = Array.IndexOf(ini, tag.tagindex - 1);
+                            int y = Array.IndexOf(ids, tag.tagindex - 1);
                             // The tag one id below holds the hemisphere letter. Only S and W make
                             // the value negative; without that tag it stays positive.
                             if (y != -1)

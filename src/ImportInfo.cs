@@ -37,7 +37,7 @@ namespace Days.LrdUtility
             return TotalSizeInt;
         }
 
-        private object lockojb = new object();
+        private object lockobj = new object();
 
         public ImportInfo()
         {
@@ -50,28 +50,27 @@ namespace Days.LrdUtility
             // is 0.05 of a 1 TB drive.
             double dBulkSize    = BulkItemSizeRate * TotalSizeInt;
             //正確なサイズを取得する
-            ulong strUserFree = 0;
-            ulong strTotalSize = 0;
-            LrdFileOperation.GetDiskUsed(out strTotalSize, out strUserFree);
+            ulong freeSize = 0;
+            ulong totalSize = 0;
+            LrdFileOperation.GetDiskUsed(out totalSize, out freeSize);
 
-            ulong strUsedSize = 0;
             // Total and free are both 0 when GetDiskUsed failed, which gives 0 here.
-            strUsedSize = strTotalSize - strUserFree;
-            UsedSizeInt = strUsedSize;
+            ulong usedSize = totalSize - freeSize;
+            UsedSizeInt = usedSize;
 
             StringBuilder sb = new StringBuilder(64);
 
             // Formats a byte count as short size text. The whole 64-character buffer capacity is
             // passed as the length limit.
-            NativeMethods.StrFormatByteSize64(strTotalSize, sb, (uint)sb.Capacity);
+            NativeMethods.StrFormatByteSize64(totalSize, sb, (uint)sb.Capacity);
             TotalSize = sb.ToString();
 
-            NativeMethods.StrFormatByteSize64(strUsedSize, sb, (uint)sb.Capacity);
+            NativeMethods.StrFormatByteSize64(usedSize, sb, (uint)sb.Capacity);
             UsedSize = sb.ToString();
 
-            TotalSizeInt = strTotalSize;
+            TotalSizeInt = totalSize;
             // Fraction from 0 to 1. Example: 1000 GB total with 600 GB free gives 0.4.
-            UsedSizeRate = (double)(strTotalSize - strUserFree) / (double)strTotalSize;
+            UsedSizeRate = (double)(totalSize - freeSize) / (double)totalSize;
 
             BulkItemSizeRate        = dBulkSize / TotalSizeInt;
             SelectedItemSizeRate    = (double)SelectedItemSizeInt / (double)TotalSizeInt;
@@ -124,7 +123,7 @@ namespace Days.LrdUtility
         public void CalcSelectedItemAdd(Int64 itemSize)
         {
             //10月24日モーダルでないからリエントラントで呼び出されているっぽいので
-            lock (lockojb) 
+            lock (lockobj) 
             {
 
                 //Add（＋－両方ありうる）

@@ -124,28 +124,28 @@ namespace Days.LrdUtility
 
         public static string GetDaysThumbNailPath()
         {
-            string strDaysAssembleFolder = GetDaysFolderPath() + "\\" + DaysCore.LrdThumbnailFolderName();
-            if (!Directory.Exists(strDaysAssembleFolder))
+            string strThumbnailFolder = GetDaysFolderPath() + "\\" + DaysCore.LrdThumbnailFolderName();
+            if (!Directory.Exists(strThumbnailFolder))
             {
-                Directory.CreateDirectory(strDaysAssembleFolder);
+                Directory.CreateDirectory(strThumbnailFolder);
             }
 
             // Only the thumbnail folder is created; the database file name is returned as a path
             // and may not exist yet.
-            string strLabelFolder = strDaysAssembleFolder + "\\" + DaysCore.LrdThumbnailDBName();
-            return strLabelFolder;
+            string strThumbnailDBPath = strThumbnailFolder + "\\" + DaysCore.LrdThumbnailDBName();
+            return strThumbnailDBPath;
         }
 
         public static string GetSnapshotPath()
         {
             // Lives under the current import folder, so it moves when the import folder changes.
-            string strAssemble = GetImportFolderPath();
-            strAssemble += "\\Snapshot";
-            if (!Directory.Exists(strAssemble))
+            string strSnapshotFolder = GetImportFolderPath();
+            strSnapshotFolder += "\\Snapshot";
+            if (!Directory.Exists(strSnapshotFolder))
             {
-                Directory.CreateDirectory(strAssemble);
+                Directory.CreateDirectory(strSnapshotFolder);
             }
-            return strAssemble;
+            return strSnapshotFolder;
         }
 
         //サポートしているファイルかどうかのチェック
