@@ -16,7 +16,6 @@ namespace Days.LrdUtility
             // bStart true starts GvdService if this user has none. It returns true whenever a
             // start was needed, and false when the service was already running. bStart false sends
             // ShutDown to this user's service and returns true only if the message was sent.
-            LrdGlobalDataName.LrdGlobalData GD = LrdGlobalDataName.LrdGlobalData.GetInstance();
             //まずはこれが起動中かどうかを検査しよう
           
             //サービス用のパスを生成
@@ -183,7 +182,6 @@ namespace Days.LrdUtility
         {
             // True if Days runs for this user, or was just started because bLaunch was set. False
             // if it is not running and was not launched, the exe is missing, or the start failed.
-            LrdGlobalDataName.LrdGlobalData GD = LrdGlobalDataName.LrdGlobalData.GetInstance();
             //メインアプリのパスを作る
             string DaysPath =  LrdFileOperation.GetApplicationPath() + @"\Days.exe";
 
@@ -251,7 +249,7 @@ namespace Days.LrdUtility
                     foreach (ManagementObject obj in objs)
                     {
                         String[] mObj = new String[2];
-                        obj.InvokeMethod("GetOwner", (Object[])mObj);
+                        obj.InvokeMethod("GetOwner", mObj);
 
                         if (mObj[0] != null)
                             return mObj[0];
